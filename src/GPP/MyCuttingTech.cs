@@ -1,4 +1,3 @@
-using LibCore;
 
 
 namespace GPP

@@ -148,6 +148,7 @@ namespace GPP
 
             pipeShape = args.Program.PipeShape;
             PipeRad = pipeShape == Program.PipeShape.ROUND ? args.GetPostOption<double>("Param3") : 0;
+            PipeDiameter = PipeRad * 2;
             progNumber = args.GetPostOption<int>("ProgNo");
             PipeMaterial = args.GetPostOption<string>("Material");
             StartBorder = UndefinedNumber;  // We can calculate this in part start if needed
