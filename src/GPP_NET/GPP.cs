@@ -22,7 +22,7 @@ namespace GPP
         double PipeThickness = 0;
         double PipeDiameter = 0;
         double PartLength = 0;
-        double StartBorder;   // Part巴希方开始打孔的起始位置
+        double StartBorder;   // Start position from which the part's piercing begins
         bool FirstCut = true;
         bool LeadIn = false;
         int progNumber = 0;
@@ -331,7 +331,7 @@ namespace GPP
             NewCut = false;
         }
 
-        // Quotes add sa quoted command to the post processors output
+        // Quotes adds a quoted command to the post processors output
         public override void Quotes(QuotesArgs args)
       {
          BlockMaker.Values.text = args.QuotedCommand;
